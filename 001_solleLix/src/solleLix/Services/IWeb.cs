@@ -1,0 +1,10 @@
+namespace solleLix.Services
+{
+    public interface IWeb
+    {
+        /// <summary>
+        /// Clears web view cookies.
+        /// </summary>
+        void trClearCookies();
+    }
+}
