@@ -1,0 +1,59 @@
+// Stand-in for Plugin.Permissions on this machine, which has no phone: only the members that
+// solleLix calls. The permission dialog answers Granted unless the device host has been told
+// to refuse.
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Plugin.Permissions.Abstractions;
+
+namespace Plugin.Permissions.Abstractions
+{
+    public enum PermissionStatus
+    {
+        Denied,
+        Disabled,
+        Granted,
+        Restricted,
+        Unknown
+    }
+}
+
+namespace Plugin.Permissions
+{
+    public class BasePermission
+    {
+    }
+
+    public class PhonePermission : BasePermission
+    {
+    }
+
+    public class CrossPermissions
+    {
+        readonly Dictionary<string, PermissionStatus> dictAnswered = new Dictionary<string, PermissionStatus>();
+
+        public static CrossPermissions Current { get; } = new CrossPermissions();
+
+        /// <summary>
+        /// What the permission dialog answers when the app asks; the device host sets it.
+        /// </summary>
+        public static PermissionStatus DialogAnswer { get; set; } = PermissionStatus.Granted;
+
+        public Task<PermissionStatus> CheckPermissionStatusAsync<T>() where T : BasePermission, new()
+        {
+            lock (dictAnswered)
+            {
+                PermissionStatus status;
+                return Task.FromResult(dictAnswered.TryGetValue(typeof(T).Name, out status) ? status : PermissionStatus.Denied);
+            }
+        }
+
+        public Task<PermissionStatus> RequestPermissionAsync<T>() where T : BasePermission, new()
+        {
+            lock (dictAnswered)
+            {
+                dictAnswered[typeof(T).Name] = DialogAnswer;
+                return Task.FromResult(DialogAnswer);
+            }
+        }
+    }
+}

@@ -1,0 +1,127 @@
+// Stand-in for Xamarin.Essentials (Permissions, Connectivity, DeviceDisplay) on this machine,
+// which has no phone: only the members that solleLix calls. The device host switches the
+// permission dialog's answer and the network, so that the refused and offline paths can be tried.
+using System.Collections.Generic;
+using System.Net.NetworkInformation;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public enum PermissionStatus
+    {
+        Unknown,
+        Denied,
+        Disabled,
+        Granted,
+        Restricted
+    }
+
+    public static class Permissions
+    {
+        static readonly Dictionary<string, PermissionStatus> dictAnswered = new Dictionary<string, PermissionStatus>();
+
+        /// <summary>
+        /// What the permission dialog answers when the app asks; the device host sets it.
+        /// </summary>
+        public static PermissionStatus DialogAnswer { get; set; } = PermissionStatus.Granted;
+
+        public abstract class BasePermission
+        {
+        }
+
+        public class StorageRead : BasePermission
+        {
+        }
+
+        public class StorageWrite : BasePermission
+        {
+        }
+
+        public class Phone : BasePermission
+        {
+        }
+
+        public class Camera : BasePermission
+        {
+        }
+
+        public class LocationWhenInUse : BasePermission
+        {
+        }
+
+        /// <summary>
+        /// As on Android, a permission that was never granted reads as Denied.
+        /// </summary>
+        public static Task<PermissionStatus> CheckStatusAsync<T>() where T : BasePermission, new()
+        {
+            lock (dictAnswered)
+            {
+                PermissionStatus status;
+                return Task.FromResult(dictAnswered.TryGetValue(typeof(T).Name, out status) ? status : PermissionStatus.Denied);
+            }
+        }
+
+        public static Task<PermissionStatus> RequestAsync<T>() where T : BasePermission, new()
+        {
+            lock (dictAnswered)
+            {
+                dictAnswered[typeof(T).Name] = DialogAnswer;
+                return Task.FromResult(DialogAnswer);
+            }
+        }
+    }
+
+    public enum NetworkAccess
+    {
+        Unknown,
+        None,
+        Local,
+        ConstrainedInternet,
+        Internet
+    }
+
+    public static class Connectivity
+    {
+        /// <summary>
+        /// The device host turns the phone's network off and on with this.
+        /// </summary>
+        public static bool IsSwitchedOff { get; set; }
+
+        public static NetworkAccess NetworkAccess
+        {
+            get
+            {
+                if (IsSwitchedOff || !NetworkInterface.GetIsNetworkAvailable())
+                {
+                    return NetworkAccess.None;
+                }
+                return NetworkAccess.Internet;
+            }
+        }
+    }
+
+    public enum DisplayOrientation
+    {
+        Unknown,
+        Portrait,
+        Landscape
+    }
+
+    public struct DisplayInfo
+    {
+        public DisplayInfo(DisplayOrientation orientation)
+        {
+            Orientation = orientation;
+        }
+
+        public DisplayOrientation Orientation { get; }
+    }
+
+    public static class DeviceDisplay
+    {
+        /// <summary>
+        /// The device host's screen is a phone held upright.
+        /// </summary>
+        public static DisplayInfo MainDisplayInfo => new DisplayInfo(DisplayOrientation.Portrait);
+    }
+}
