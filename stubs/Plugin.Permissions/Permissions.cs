@@ -29,7 +29,7 @@ namespace Plugin.Permissions
 
     public class CrossPermissions
     {
-        readonly Dictionary<string, PermissionStatus> dictAnswered = new Dictionary<string, PermissionStatus>();
+        readonly HashSet<string> setAsked = new HashSet<string>();
 
         public static CrossPermissions Current { get; } = new CrossPermissions();
 
@@ -38,20 +38,23 @@ namespace Plugin.Permissions
         /// </summary>
         public static PermissionStatus DialogAnswer { get; set; } = PermissionStatus.Granted;
 
+        /// <summary>
+        /// Denied until the user grants it in the dialog; once the host refuses, it reads as revoked.
+        /// </summary>
         public Task<PermissionStatus> CheckPermissionStatusAsync<T>() where T : BasePermission, new()
         {
-            lock (dictAnswered)
+            lock (setAsked)
             {
-                PermissionStatus status;
-                return Task.FromResult(dictAnswered.TryGetValue(typeof(T).Name, out status) ? status : PermissionStatus.Denied);
+                bool isGranted = DialogAnswer == PermissionStatus.Granted && setAsked.Contains(typeof(T).Name);
+                return Task.FromResult(isGranted ? PermissionStatus.Granted : PermissionStatus.Denied);
             }
         }
 
         public Task<PermissionStatus> RequestPermissionAsync<T>() where T : BasePermission, new()
         {
-            lock (dictAnswered)
+            lock (setAsked)
             {
-                dictAnswered[typeof(T).Name] = DialogAnswer;
+                setAsked.Add(typeof(T).Name);
                 return Task.FromResult(DialogAnswer);
             }
         }

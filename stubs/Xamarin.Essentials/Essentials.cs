@@ -18,7 +18,7 @@ namespace Xamarin.Essentials
 
     public static class Permissions
     {
-        static readonly Dictionary<string, PermissionStatus> dictAnswered = new Dictionary<string, PermissionStatus>();
+        static readonly HashSet<string> setAsked = new HashSet<string>();
 
         /// <summary>
         /// What the permission dialog answers when the app asks; the device host sets it.
@@ -50,22 +50,23 @@ namespace Xamarin.Essentials
         }
 
         /// <summary>
-        /// As on Android, a permission that was never granted reads as Denied.
+        /// As on Android, a permission reads as Denied until the user grants it in the dialog;
+        /// once the host refuses, granted permissions read as revoked.
         /// </summary>
         public static Task<PermissionStatus> CheckStatusAsync<T>() where T : BasePermission, new()
         {
-            lock (dictAnswered)
+            lock (setAsked)
             {
-                PermissionStatus status;
-                return Task.FromResult(dictAnswered.TryGetValue(typeof(T).Name, out status) ? status : PermissionStatus.Denied);
+                bool isGranted = DialogAnswer == PermissionStatus.Granted && setAsked.Contains(typeof(T).Name);
+                return Task.FromResult(isGranted ? PermissionStatus.Granted : PermissionStatus.Denied);
             }
         }
 
         public static Task<PermissionStatus> RequestAsync<T>() where T : BasePermission, new()
         {
-            lock (dictAnswered)
+            lock (setAsked)
             {
-                dictAnswered[typeof(T).Name] = DialogAnswer;
+                setAsked.Add(typeof(T).Name);
                 return Task.FromResult(DialogAnswer);
             }
         }
