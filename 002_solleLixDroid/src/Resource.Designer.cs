@@ -9,6 +9,87 @@ namespace solleLix.Droid
 		{
 			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 		}
+
+		public partial class Attribute
+		{
+			static Attribute ()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues ();
+			}
+			private Attribute ()
+			{
+			}
+		}
+		
+		public class Boolean
+		{
+			
+			// aapt resource value: 0x7f040000
+			public const int abc_action_bar_embed_tabs = 2130968576;
+			
+			// aapt resource value: 0x7f040001
+			public const int abc_config_actionMenuItemAllCaps = 2130968577;
+			
+			// aapt resource value: 0x7f040002
+			public const int config_materialPreferenceIconSpaceReserved = 2130968578;
+			
+			// aapt resource value: 0x7f040003
+			public const int mtrl_btn_textappearance_all_caps = 2130968579;
+			
+			static Boolean ()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues ();
+			}
+			private Boolean ()
+			{
+			}
+		}
+
+		public partial class Color
+		{
+			static Color()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Color()
+			{
+			}
+		}
+
+		public partial class Style {
+			static Style() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Style() {
+			}
+		}
+
+		public partial class Styleable {
+			
+			private Styleable() {
+			}
+		}
+		
+		public partial class Xml {
+			
+			// aapt resource value: 0x7f120000
+			public const int file_paths = 2131886080;
+			
+			// aapt resource value: 0x7f120001
+			public const int image_share_filepaths = 2131886081;
+			
+			// aapt resource value: 0x7f120002
+			public const int xamarin_essentials_fileprovider_file_paths = 2131886082;
+			
+			static Xml() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Xml() {
+			}
+		}
 	}
 }
 #pragma warning restore 1591

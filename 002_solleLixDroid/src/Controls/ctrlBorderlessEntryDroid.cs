@@ -2,7 +2,7 @@ using Android.Content;
 using Android.Graphics.Drawables;
 using Android.Text;
 using solleLix.Droid.Controls;
-using solleLix.MagirAndOrignal;
+using solleLix.Controls;
 using Xamarin.Forms.Platform.Android;
 
 [assembly: Xamarin.Forms.ExportRenderer(typeof(ctrlBorderlessEntry), typeof(ctrlBorderlessEntryDroid))]
