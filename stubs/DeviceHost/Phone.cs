@@ -77,7 +77,7 @@ namespace DeviceHost
 
             Platform = new HostPlatform(DataDir);
             Platform.WorkDone += trFollowScreen;
-            Platform.Crashed += ex => trClose("the app crashed: " + ex);
+            Platform.Crashed += ex => trClose("the app crashed: " + ex, true);
             Device.PlatformServices = Platform;
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(Platform);
             DependencyService.RegisterSingleton<IDeserializer>(Platform);
@@ -113,11 +113,18 @@ namespace DeviceHost
             Console.WriteLine("[phone] " + strMsg);
         }
 
-        public void trClose(string strReason)
+        /// <summary>
+        /// Closes the app; unless it crashed, it goes to sleep first, which saves its properties.
+        /// </summary>
+        public void trClose(string strReason, bool isCrash = false)
         {
             if (!IsClosed)
             {
                 IsClosed = true;
+                if (!isCrash)
+                {
+                    App?.SendSleep();
+                }
                 trPrint("closed: " + strReason);
                 Platform.Stop();
             }

@@ -251,7 +251,7 @@ namespace solleLix.Views
             {
                 if (strOpt == "yes")
                 {
-                    trNotificationIV.Source = "ic_notifiction";
+                    trNotificationIV.Source = "ic_notification";
                     trNotificationIV.IsEnabled = true;
                 }
                 else

@@ -212,7 +212,7 @@ namespace solleLix.Views
         {
             if (strOpt == "yes")
             {
-                trNotificationIV.Source = "ic_notifiction";
+                trNotificationIV.Source = "ic_notification";
                 trNotificationIV.IsEnabled = true;
             }
             else
