@@ -45,10 +45,10 @@ namespace solleLix.Tests
             return intPort;
         }
 
-        public static Phone StartPhone(string strDataDir = null, string strRootPage = null, MerchantServer merchantServer = null, bool isPermitted = true)
+        public static Phone StartPhone(string strDataDir = null, string strRootPage = null, MerchantServer merchantServer = null, bool isPermitted = true, bool isOnline = true)
         {
             merchantServer = merchantServer ?? Server;
-            Xamarin.Essentials.Connectivity.IsSwitchedOff = false;
+            Xamarin.Essentials.Connectivity.IsSwitchedOff = !isOnline;
             Xamarin.Essentials.Permissions.DialogAnswer = isPermitted ? Xamarin.Essentials.PermissionStatus.Granted : Xamarin.Essentials.PermissionStatus.Denied;
             Plugin.Permissions.CrossPermissions.DialogAnswer = isPermitted ? Plugin.Permissions.Abstractions.PermissionStatus.Granted : Plugin.Permissions.Abstractions.PermissionStatus.Denied;
             HostSettings settings = new HostSettings
