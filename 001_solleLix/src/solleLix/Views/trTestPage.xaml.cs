@@ -586,7 +586,7 @@ namespace solleLix.Views
                 {
                     intErr = 1;
 
-                    strMsg = "PInternal Server Error";
+                    strMsg = "Internal Server Error";
                 }
                 else if (t.Result == 502)
                 {
