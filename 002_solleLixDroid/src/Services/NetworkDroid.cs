@@ -28,13 +28,14 @@ namespace solleLix.Droid.Services
             {
                 return true;
             }
-            switch ((Android.Telephony.NetworkType)info.Subtype)
+            // TelephonyManager's 2G network types: GPRS 1, EDGE 2, CDMA 4, 1xRTT 7, iDEN 11.
+            switch (info.Subtype)
             {
-                case Android.Telephony.NetworkType.Gprs:
-                case Android.Telephony.NetworkType.Edge:
-                case Android.Telephony.NetworkType.Cdma:
-                case Android.Telephony.NetworkType.OneXrtt:
-                case Android.Telephony.NetworkType.Iden:
+                case 1:
+                case 2:
+                case 4:
+                case 7:
+                case 11:
                     return false;
                 default:
                     return true;
