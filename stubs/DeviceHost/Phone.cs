@@ -25,12 +25,17 @@ namespace DeviceHost
         /// <summary>
         /// The merchant server's cgi URL; assigned to vellaNix.strUrl before the app starts.
         /// </summary>
-        public string ServerUrl { get; set; }
+        public string ServerUrl { get; set; } = "http://127.0.0.1:5080/cgi-bin/oneCore69.cgi";
 
         /// <summary>
-        /// Hosts that the web view reaches at another address, e.g. 192.168.0.72 -> 127.0.0.1:5072.
+        /// Hosts that the web view reaches at another address: the test page's stations are on
+        /// this machine unless told otherwise.
         /// </summary>
-        public Dictionary<string, string> HostMap { get; } = new Dictionary<string, string>();
+        public Dictionary<string, string> HostMap { get; } = new Dictionary<string, string>
+        {
+            { "192.168.0.72", "127.0.0.1:5080" },
+            { "192.168.0.73", "127.0.0.1:5080" }
+        };
 
         /// <summary>
         /// A page of solleLix.Views opened as the root instead of the app's splash.
@@ -82,10 +87,7 @@ namespace DeviceHost
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(Platform);
             DependencyService.RegisterSingleton<IDeserializer>(Platform);
             new PhoneServices(this).trRegister();
-            if (!string.IsNullOrEmpty(settings.ServerUrl))
-            {
-                vellaNix.strUrl = settings.ServerUrl;
-            }
+            vellaNix.strUrl = settings.ServerUrl;
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) =>
             {
                 openAlert = args;
