@@ -41,6 +41,11 @@ namespace DeviceHost
         /// A page of solleLix.Views opened as the root instead of the app's splash.
         /// </summary>
         public string RootPage { get; set; }
+
+        /// <summary>
+        /// Whether the permission dialogs refuse from the start, before the splash asks.
+        /// </summary>
+        public bool IsPermissionRefused { get; set; }
     }
 
     public class Phone
@@ -88,6 +93,7 @@ namespace DeviceHost
             DependencyService.RegisterSingleton<IDeserializer>(Platform);
             new PhoneServices(this).trRegister();
             vellaNix.strUrl = settings.ServerUrl;
+            trAnswerPermissions(settings.IsPermissionRefused);
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) =>
             {
                 openAlert = args;
@@ -256,10 +262,7 @@ namespace DeviceHost
                     Xamarin.Essentials.Connectivity.IsSwitchedOff = strArg == "off";
                     return "network " + (strArg == "off" ? "off" : "on");
                 case "permissions":
-                    bool isRefused = strArg == "refuse";
-                    Xamarin.Essentials.Permissions.DialogAnswer = isRefused ? Xamarin.Essentials.PermissionStatus.Denied : Xamarin.Essentials.PermissionStatus.Granted;
-                    Plugin.Permissions.CrossPermissions.DialogAnswer = isRefused ? Plugin.Permissions.Abstractions.PermissionStatus.Denied : Plugin.Permissions.Abstractions.PermissionStatus.Granted;
-                    return "permission dialogs " + (isRefused ? "refuse" : "grant");
+                    return trAnswerPermissions(strArg == "refuse");
                 case "quit":
                     trClose("quit");
                     return string.Empty;
@@ -267,6 +270,13 @@ namespace DeviceHost
                     return "commands: show, type NAME TEXT, click NAME, tap NAME, check NAME, uncheck NAME, back, ok, cancel, "
                         + "go URL|N, wait SECONDS, network off|on, permissions refuse|grant, quit";
             }
+        }
+
+        static string trAnswerPermissions(bool isRefused)
+        {
+            Xamarin.Essentials.Permissions.DialogAnswer = isRefused ? Xamarin.Essentials.PermissionStatus.Denied : Xamarin.Essentials.PermissionStatus.Granted;
+            Plugin.Permissions.CrossPermissions.DialogAnswer = isRefused ? Plugin.Permissions.Abstractions.PermissionStatus.Denied : Plugin.Permissions.Abstractions.PermissionStatus.Granted;
+            return "permission dialogs " + (isRefused ? "refuse" : "grant");
         }
 
         T trFind<T>(string strName) where T : class

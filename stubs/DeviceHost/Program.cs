@@ -27,8 +27,11 @@ namespace DeviceHost
                     case "--page":
                         settings.RootPage = args[i + 1];
                         break;
+                    case "--permissions":
+                        settings.IsPermissionRefused = args[i + 1] == "refuse";
+                        break;
                     default:
-                        Console.Error.WriteLine("usage: DeviceHost [--data DIR] [--server URL] [--map HOST=ADDRESS:PORT]... [--page trTestPage]");
+                        Console.Error.WriteLine("usage: DeviceHost [--data DIR] [--server URL] [--map HOST=ADDRESS:PORT]... [--page trTestPage] [--permissions refuse|grant]");
                         return 2;
                 }
             }

@@ -49,13 +49,12 @@ namespace solleLix.Tests
         {
             merchantServer = merchantServer ?? Server;
             Xamarin.Essentials.Connectivity.IsSwitchedOff = !isOnline;
-            Xamarin.Essentials.Permissions.DialogAnswer = isPermitted ? Xamarin.Essentials.PermissionStatus.Granted : Xamarin.Essentials.PermissionStatus.Denied;
-            Plugin.Permissions.CrossPermissions.DialogAnswer = isPermitted ? Plugin.Permissions.Abstractions.PermissionStatus.Granted : Plugin.Permissions.Abstractions.PermissionStatus.Denied;
             HostSettings settings = new HostSettings
             {
                 DataDir = strDataDir ?? NewDir(),
                 ServerUrl = merchantServer.BaseUrl + "/cgi-bin/oneCore69.cgi",
-                RootPage = strRootPage
+                RootPage = strRootPage,
+                IsPermissionRefused = !isPermitted
             };
             string strStation = new Uri(merchantServer.BaseUrl).Authority;
             settings.HostMap["192.168.0.72"] = strStation;
