@@ -1,5 +1,7 @@
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
+using Android.Net.Wifi;
 using Android.OS;
 using Android.Runtime;
 using Plugin.CurrentActivity;
@@ -12,6 +14,8 @@ namespace solleLix.Droid
         ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize)]
     public class MainActivity : Xamarin.Forms.Platform.Android.FormsAppCompatActivity
     {
+        WifiStateChangeReceiver wifiReceiver;
+
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -19,6 +23,9 @@ namespace solleLix.Droid
             Xamarin.Essentials.Platform.Init(this, savedInstanceState);
             CrossCurrentActivity.Current.Init(this, savedInstanceState);
             Forms.Init(this, savedInstanceState);
+
+            wifiReceiver = new WifiStateChangeReceiver();
+            RegisterReceiver(wifiReceiver, new IntentFilter(WifiManager.WifiStateChangedAction));
 
             DependencyService.Register<AppCtrlDroid>();
             DependencyService.Register<DirectoryDroid>();
@@ -32,6 +39,12 @@ namespace solleLix.Droid
             DependencyService.Register<WebDroid>();
 
             LoadApplication(new App());
+        }
+
+        protected override void OnDestroy()
+        {
+            UnregisterReceiver(wifiReceiver);
+            base.OnDestroy();
         }
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
