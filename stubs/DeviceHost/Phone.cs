@@ -479,7 +479,8 @@ namespace DeviceHost
             WebNavigationResult result;
             try
             {
-                UriBuilder uri = new UriBuilder(trWithScheme(strUrl));
+                // As on a phone, an address without its scheme does not load.
+                UriBuilder uri = new UriBuilder(new Uri(strUrl));
                 string strTarget;
                 if (settings.HostMap.TryGetValue(uri.Host, out strTarget))
                 {

@@ -1,7 +1,11 @@
-// Stand-in for Xamarin.Essentials (Permissions, Connectivity, DeviceDisplay) on this machine,
-// which has no phone: only the members that solleLix calls. The device host switches the
+// Stand-in for Xamarin.Essentials (Permissions, Connectivity, DeviceDisplay, SecureStorage) on this
+// machine, which has no phone: only the members that solleLix calls. The device host switches the
 // permission dialog's answer and the network, so that the refused and offline paths can be tried.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 
@@ -124,5 +128,61 @@ namespace Xamarin.Essentials
         /// The device host's screen is a phone held upright.
         /// </summary>
         public static DisplayInfo MainDisplayInfo => new DisplayInfo(DisplayOrientation.Portrait);
+    }
+
+    /// <summary>
+    /// Stands in for the phone's keystore-backed store: a file in the documents folder, which
+    /// the device host keeps in its data folder. Values are kept in Base64, not encrypted.
+    /// </summary>
+    public static class SecureStorage
+    {
+        static readonly object objLock = new object();
+
+        static string StoreFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".securestorage");
+
+        static Dictionary<string, string> trRead()
+        {
+            if (!File.Exists(StoreFile))
+            {
+                return new Dictionary<string, string>();
+            }
+            return File.ReadAllLines(StoreFile).Select(strLine => strLine.Split('=')).ToDictionary(arr => arr[0], arr => Encoding.UTF8.GetString(Convert.FromBase64String(arr[1])));
+        }
+
+        static void trWrite(Dictionary<string, string> dict)
+        {
+            File.WriteAllLines(StoreFile, dict.Select(kv => kv.Key + "=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(kv.Value))));
+        }
+
+        public static Task<string> GetAsync(string key)
+        {
+            lock (objLock)
+            {
+                string value;
+                return Task.FromResult(trRead().TryGetValue(key, out value) ? value : null);
+            }
+        }
+
+        public static Task SetAsync(string key, string value)
+        {
+            lock (objLock)
+            {
+                Dictionary<string, string> dict = trRead();
+                dict[key] = value;
+                trWrite(dict);
+            }
+            return Task.CompletedTask;
+        }
+
+        public static bool Remove(string key)
+        {
+            lock (objLock)
+            {
+                Dictionary<string, string> dict = trRead();
+                bool isRemoved = dict.Remove(key);
+                trWrite(dict);
+                return isRemoved;
+            }
+        }
     }
 }

@@ -47,6 +47,7 @@ namespace solleLix.Tests
             Phone phone = Harness.StartPhone(strDir);
             Harness.Login(phone, isRemembered: true);
             phone.Run("quit");
+            Assert.DoesNotContain(Harness.strMerchantPass, System.Text.Encoding.Latin1.GetString(File.ReadAllBytes(Path.Combine(strDir, "DevLog", "login.db"))));
 
             Phone next = Harness.StartPhone(strDir);
             Assert.Contains("screen: trMainPage", Harness.WaitFor(next, "-> 200 OK"));

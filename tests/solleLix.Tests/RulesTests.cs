@@ -27,6 +27,10 @@ namespace solleLix.Tests
             vellaNix.strMercHid = "abc";
             vellaNix.strRemark = string.Empty;
             Assert.Equal("act:mercReqResetPass|method:|cCode:g0001|mId:m100121|mPass:246810|mHid:abc", vellaNix.trPreparePostData());
+
+            vellaNix.strAgentIc = "900101-14-5555";
+            Assert.EndsWith("|agentIc:900101145555", vellaNix.trPreparePostData());
+            vellaNix.strAgentIc = string.Empty;
         }
 
         [Fact]
@@ -59,6 +63,11 @@ namespace solleLix.Tests
             Assert.Equal("yes", g1SetupCore.strUMenuNotificationEn);
             Assert.Equal(-1, g1SetupCore.intMsgAlertWidth);
             Assert.Equal("Error: Invalid setup info!", g1SetupCore.trDefineSetupInfo(new DataTable()));
+
+            g1SetupCore.trLoadDefSetup();
+            g1AppCore.dtMercSetup = dt;
+            Assert.Equal("Done: Setup file contain data!", g1SetupCore.trDefineSetup("server"));
+            Assert.Equal("yes", g1SetupCore.strUMenuNotificationEn);
             g1SetupCore.trLoadDefSetup();
             Assert.Equal(400, g1SetupCore.intMsgAlertWidth);
         }
@@ -71,6 +80,8 @@ namespace solleLix.Tests
             SqliteConnection sqDbh = g1SqLite.trSqDbConnect(strFile);
             g1SqLite.trSqQueryExecution(sqDbh, "CREATE TABLE t ([id] INTEGER PRIMARY KEY AUTOINCREMENT, [v] TEXT)");
             Assert.Equal("Found t", g1SqLite.trSqTableFunction(sqDbh, "check", "t"));
+            Assert.Equal("Done: t has been removed!", g1SqLite.trSqTableFunction(sqDbh, "drop", "t"));
+            g1SqLite.trSqQueryExecution(sqDbh, "CREATE TABLE t ([id] INTEGER PRIMARY KEY AUTOINCREMENT, [v] TEXT)");
             Assert.Equal("Done: Data inserted into database!", g1SqLite.trSqInsertIntoTable(sqDbh, "t", "v", "'it''s'"));
             Assert.Equal("it's", g1SqLite.trSqGetRowHash(sqDbh, "SELECT * FROM t").Rows[0]["v"]);
             Assert.Equal("Error: Found syntax error!", g1SqLite.trSqQueryExecution(sqDbh, "INSERT INTO nowhere VALUES (1)"));
@@ -96,10 +107,17 @@ namespace solleLix.Tests
             Assert.Equal("Done: Data inserted into database!", g1ConnType.trConnTypeCtrl("wifi").Result);
             Assert.Equal("Done:Valid conntype info!", g1ConnType.trGetConnTypeInfo());
             Assert.Equal("wifi", g1AppCore.strNetworkConnType);
+            Assert.Equal("1", g1ConnType.trConnTypeReadLastRowCount(""));
+
+            strDir = Harness.NewDir();
+            Directory.CreateDirectory(Path.Combine(strDir, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", strDir);
+            Assert.StartsWith("OK: New conntype table created!", g1ConnType.trConnTypeInit());
+            Assert.Equal("Done: Data inserted into database!", g1ConnType.trConnTypeCtrl("wifi").Result);
         }
 
         [Fact]
-        public void Setup_store_is_created_once_and_starts_empty()
+        public void Setup_store_is_created_once_starts_empty_and_applies_its_rows()
         {
             Phone phone = Harness.StartPhone();
             Harness.WaitFor(phone, "screen: trLoginPage");
@@ -107,7 +125,54 @@ namespace solleLix.Tests
             Assert.Equal("OK: New setup table created!", g1SetupCore.trSqEnvVerify());
             Assert.Equal("OK: User setup table found!", g1SetupCore.trSqEnvVerify());
             Assert.Equal("Error: Does not contain any setup info!", g1SetupCore.trSqTableSetupCheck());
+
+            foreach (string strRow in new[] { "'isCmsEwalletQrDefault','A;B'", "'isCmsMenuNotificationEn','yes'", "'isCmsProductViewGridMain','1x2'" })
+            {
+                g1SqLite.trNSqInsertIntoTable(g1SetupCore.strSqFileSetup, g1SetupCore.strSqTableSetup, "var,val", strRow);
+            }
+            g1SetupCore.trLoadDefSetup();
+            Assert.Equal("Done: Setup file contain data!", g1SetupCore.trDefineSetup("local"));
+            Assert.Equal("yes", g1SetupCore.strUMenuNotificationEn);
+            Assert.Equal(2, g1SetupCore.dPGISpan);
+            g1SetupCore.trLoadDefSetup();
             phone.Run("quit");
+        }
+
+        [Fact]
+        public void Login_store_and_user_record_keep_no_plain_password_and_read_back()
+        {
+            Phone phone = Harness.StartPhone();
+            Harness.WaitFor(phone, "screen: trLoginPage");
+            File.Delete(g1Login.strSqFile);
+            Assert.StartsWith("OK: New login table created!", g1Login.trLoginInit());
+            Assert.Equal("Done: Data inserted into database!", g1Login.trLoginCtrl("m100121", "246810", "abc").Result);
+            Assert.Equal("1", g1Login.trLoginReadLastRowCount(""));
+            Assert.Equal("Done:Valid login info!", g1Login.trGetLoginInfo());
+            Assert.Equal("246810", vellaNix.strMercPass);
+
+            Assert.Equal("OK: User record updated!", g1DataSync.trUserRecordUpdate("g0001", "m100121", "abc", "246810").Result);
+            Assert.DoesNotContain("246810", Xamarin.Forms.Application.Current.Properties["userRecordInfo"].ToString());
+            Assert.Equal("OK: Same user record!", g1DataSync.trUserRecordCompare("g0001", "m100121", "abc", "246810").Result);
+            vellaNix.strCCode = string.Empty;
+            Assert.True(g1DataSync.isUserRecord("merc"));
+            Assert.Equal("g0001", vellaNix.strCCode);
+            g1DataSync.trUserRecordRemove();
+            phone.Run("quit");
+        }
+
+        [Fact]
+        public void Library_helpers_keep_their_input_and_report_bad_values()
+        {
+            Assert.True(System.Threading.Tasks.Task.Run(() => Assert.Equal("a_b", g1Api.trReplaceFormat("_", "a_b"))).Wait(5000));
+
+            DataTable dt = new DataTable();
+            dt.Columns.Add("say");
+            dt.Rows.Add("He said \"hi\" \\o/");
+            Assert.Equal("He said \"hi\" \\o/", (string)JObject.Parse(g1Api.trConvertDTToJsonString(dt))["say"]);
+            Assert.Same(dt, vellaNix.trRemoveNullColValue(dt));
+
+            Assert.Equal("2024-06-10", g1Api.trGetNewDate("2024-05-10", "month", "1"));
+            Assert.StartsWith("Error:", g1Api.trGetNewDate("2024-05-10", "month", "one"));
         }
 
         [Fact]

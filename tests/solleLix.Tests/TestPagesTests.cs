@@ -9,10 +9,10 @@ namespace solleLix.Tests
         public void Test_page_shows_the_stations_reloads_and_logs_out()
         {
             Phone phone = Harness.StartPhone(strRootPage: "trTestPage");
-            Harness.WaitFor(phone, "trReportWV: web view 192.168.0.72/1station/index.cgi?mId=MERCHANT_ID_PLACEHOLDER&mPass=MERCHANT_PASSWORD_PLACEHOLDER&logoutHide=yes&mobile=yes -> 200 OK");
+            Harness.WaitFor(phone, "trReportWV: web view http://192.168.0.72/1station/index.cgi?mId=MERCHANT_ID_PLACEHOLDER&mPass=MERCHANT_PASSWORD_PLACEHOLDER&logoutHide=yes&mobile=yes -> 200 OK");
 
             phone.Run("click tr73But");
-            Harness.WaitFor(phone, "trReportWV: web view 192.168.0.73/1station/index.cgi");
+            Harness.WaitFor(phone, "trReportWV: web view http://192.168.0.73/1station/index.cgi");
             Assert.Contains("trIpLB: label \"192.168.0.73\"", phone.Run("show"));
             phone.Run("tap trReloadIV");
             Harness.WaitForLog(phone, "alert('Hello from C#!');");

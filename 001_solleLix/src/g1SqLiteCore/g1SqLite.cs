@@ -163,6 +163,11 @@ namespace g1SqLiteCore
                     {
                         strResult = "DROP TABLE IF EXISTS " + strSqTable;
                         strResult = trSqQueryExecution(sqCon, strResult);
+                        // A drop changes no rows, so "not affected" is its success.
+                        if (strResult == "Error: Database not affected by query!")
+                        {
+                            strResult = "Done: " + strSqTable + " has been removed!";
+                        }
                     }
                     else
                     {
@@ -212,13 +217,12 @@ namespace g1SqLiteCore
                     {
                         try
                         {
-                            Mono.Data.Sqlite.SqliteCommand sqCmd = new Mono.Data.Sqlite.SqliteCommand(strQuery, sqCon);
-                            Mono.Data.Sqlite.SqliteDataReader mdr = sqCmd.ExecuteReader();
-
-                            dt.Clear();
-                            dt.Load(mdr);
-
-                            mdr.Close();
+                            using (Mono.Data.Sqlite.SqliteCommand sqCmd = new Mono.Data.Sqlite.SqliteCommand(strQuery, sqCon))
+                            using (Mono.Data.Sqlite.SqliteDataReader mdr = sqCmd.ExecuteReader())
+                            {
+                                dt.Clear();
+                                dt.Load(mdr);
+                            }
 
                             strResult = "Done: " + dt.Rows.Count.ToString() + " items fetched !";
                         }
@@ -413,7 +417,7 @@ namespace g1SqLiteCore
                     {
                         for (int i = 0; i < getItem.Length; i++)
                         {
-                            strResult = getItem[i] + "=" + getValue[i];
+                            strResult = getItem[i] + (getValue[i].Trim().ToUpper() == "NULL" ? " IS " : "=") + getValue[i];
                             if (i == 0)
                             {
                                 strQuery = strResult;
@@ -517,7 +521,8 @@ namespace g1SqLiteCore
                 if (strResult.StartsWith("Done:"))
                 {
                     sLoop = strSqItem.Split('=');
-                    sLoop[1] = sLoop[1].TrimStart('\'');
+                    sLoop[0] = sLoop[0].Trim();
+                    sLoop[1] = sLoop[1].Trim().TrimStart('\'');
                     sLoop[1] = sLoop[1].TrimEnd('\'');
 
                     strQuery = "SELECT " + sLoop[0] + " FROM " + strSqTable + " WHERE " + strSqOpt + ";";
@@ -677,6 +682,10 @@ namespace g1SqLiteCore
                     {
                         strResult = "DROP TABLE IF EXISTS " + strSqTable;
                         strResult = trSqQueryExecution(sqDbh, strResult);
+                        if (strResult == "Error: Database not affected by query!")
+                        {
+                            strResult = "Done: " + strSqTable + " has been removed!";
+                        }
                     }
                     else if (strSqOpt == "drop2")
                     {
@@ -773,7 +782,7 @@ namespace g1SqLiteCore
                         {
                             for (int i = 0; i < getItem.Length; i++)
                             {
-                                strResult = getItem[i] + "=" + getValue[i];
+                                strResult = getItem[i] + (getValue[i].Trim().ToUpper() == "NULL" ? " IS " : "=") + getValue[i];
                                 if (i == 0)
                                 {
                                     strQuery = strResult;
@@ -934,7 +943,8 @@ namespace g1SqLiteCore
                     if (strResult.StartsWith("Done:"))
                     {
                         sLoop = strSqItem.Split('=');
-                        sLoop[1] = sLoop[1].TrimStart('\'');
+                        sLoop[0] = sLoop[0].Trim();
+                        sLoop[1] = sLoop[1].Trim().TrimStart('\'');
                         sLoop[1] = sLoop[1].TrimEnd('\'');
 
                         strQuery = "SELECT " + sLoop[0] + " FROM " + strSqTable + " WHERE " + strSqOpt + ";";
@@ -1071,7 +1081,7 @@ namespace g1SqLiteCore
                                     for (int x = 0; x < lsItemCheck.Count; x++)
                                     {
                                         strTmp = lsItemCheck[x].ToString();
-                                        if (drGet[strTmp].ToString() == lsValueCheck[x])
+                                        if (dtGet.Columns.Contains(strTmp) && drGet[strTmp].ToString() == lsValueCheck[x])
                                         {
                                             intRowCnt = intRowCnt + 1;
                                         }

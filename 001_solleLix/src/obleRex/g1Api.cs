@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Xamarin.Forms;
 
 namespace obleRex
@@ -55,9 +56,8 @@ namespace obleRex
             int intValue = -1;
             try
             {
-                // Uses a 16-bit conversion, so values above 32767 or below -32768 fail and come
-                // back as -1, the same as unparseable text.
-                intValue = Convert.ToInt16(strInput);
+                // Unparseable text comes back as -1.
+                intValue = Convert.ToInt32(strInput);
             }
             catch
             {
@@ -271,11 +271,11 @@ namespace obleRex
 
         /// <summary>
         /// Replace already swaps every occurrence, so the loop only repeats when the replacement
-        /// forms a new match. An empty match text makes Contains always true.
+        /// forms a new match. A match of "_" is its own replacement and is left as it is.
         /// </summary>
         static public string trReplaceFormat(string strMatch, string strInput)
         {
-            while (strInput.Contains(strMatch))
+            while (strMatch != "_" && strInput.Contains(strMatch))
             {
                 strInput = strInput.Replace(strMatch, "_");
             }
@@ -458,36 +458,36 @@ namespace obleRex
             string strSecond = string.Empty;
 
             string strValue = string.Empty;
+            System.DateTime dtNow = System.DateTime.Now;
 
-
-            strHour = System.DateTime.Now.Hour.ToString();
+            strHour = dtNow.Hour.ToString();
             if (strHour.Length < 2)
             {
                 strHour = "0" + strHour;
             }
 
-            strMinute = System.DateTime.Now.Minute.ToString();
+            strMinute = dtNow.Minute.ToString();
             if (strMinute.Length < 2)
             {
                 strMinute = "0" + strMinute;
             }
 
-            strSecond = System.DateTime.Now.Second.ToString();
+            strSecond = dtNow.Second.ToString();
             if (strSecond.Length < 2)
             {
                 strSecond = "0" + strSecond;
             }
 
 
-            strYear = System.DateTime.Now.Year.ToString();
+            strYear = dtNow.Year.ToString();
 
-            strMonth = System.DateTime.Now.Month.ToString();
+            strMonth = dtNow.Month.ToString();
             if (strMonth.Length < 2)
             {
                 strMonth = "0" + strMonth;
             }
 
-            strDay = System.DateTime.Now.Day.ToString();
+            strDay = dtNow.Day.ToString();
             if (strDay.Length < 2)
             {
                 strDay = "0" + strDay;
@@ -552,25 +552,21 @@ namespace obleRex
 
             strArray = strCurDate.Split('-');
 
-            // Days are read as a double so fractional counts are accepted; years and months go
-            // through the integer conversion, so a bad count becomes -1 and shifts the date back
-            // by one.
-            if (strTarget == "day")
+            // Days are read as a double so fractional counts are accepted; years and months are
+            // whole numbers. A count that is not a number is an error.
+            if (strTarget == "day" ? !double.TryParse(strNum, out dblNum) : !int.TryParse(strNum, out intNum))
             {
-                dblNum = trConvertStringToDouble(strNum);
-            }
-            else
-            {
-                intNum = trConvertStringToInteger(strNum);
+                strValue = "Error: Invalid dateTime number!";
             }
 
             intYear = trConvertStringToInteger(strArray[0].ToString());
             intMonth = trConvertStringToInteger(strArray[1].ToString());
             intDay = trConvertStringToInteger(strArray[2].ToString());
 
-            // Any part that failed to convert is -1 and routes to the parse error; an input
-            // without two dashes throws on the array index instead of returning an error text.
-            if (intYear > 0 && intMonth > 0 && intDay > 0)
+            // Any part that failed to convert is -1 and, like a month or day out of range, routes
+            // to the parse error; an input without two dashes throws on the array index instead
+            // of returning an error text.
+            if (intYear > 0 && intYear < 10000 && intMonth > 0 && intMonth < 13 && intDay > 0 && intDay <= DateTime.DaysInMonth(intYear, intMonth))
             {
                 DateTime dtTemp = new DateTime(intYear, intMonth, intDay);
 
@@ -708,8 +704,7 @@ namespace obleRex
 
         /// <summary>
         /// Only works for stream-based image sources; any other kind throws on the cast. Blocks on
-        /// the stream task and reads it in one call, which assumes a seekable stream whose length
-        /// is known.
+        /// the stream task, copies the whole stream and closes it.
         /// </summary>
         static public byte[] trConvertImgSourceToBytes(ImageSource imageSource)
         {
@@ -717,16 +712,17 @@ namespace obleRex
             System.Threading.CancellationToken cancellationToken = System.Threading.CancellationToken.None;
 
             Task<Stream> task = streamImageSource.Stream(cancellationToken);
-            Stream stream = task.Result;
-            byte[] bytes = new byte[stream.Length];
-            stream.Read(bytes, 0, (int)stream.Length);
-            return bytes;
+            using (Stream stream = task.Result)
+            using (MemoryStream msBytes = new MemoryStream())
+            {
+                stream.CopyTo(msBytes);
+                return msBytes.ToArray();
+            }
         }
 
         /// <summary>
         /// Builds comma-separated objects without enclosing brackets, and every value is written as
-        /// quoted text. Quotes or backslashes in names or values are not escaped. An empty table
-        /// gives an empty string.
+        /// quoted text, escaped as JSON strings are. An empty table gives an empty string.
         /// </summary>
         static public string trConvertDTToJsonString(DataTable table)
         {
@@ -740,11 +736,11 @@ namespace obleRex
                     {
                         if (j < table.Columns.Count - 1)
                         {
-                            JSONString.Append("\"" + table.Columns[j].ColumnName.ToString() + "\":" + "\"" + table.Rows[i][j].ToString() + "\",");
+                            JSONString.Append(JsonConvert.ToString(table.Columns[j].ColumnName) + ":" + JsonConvert.ToString(table.Rows[i][j].ToString()) + ",");
                         }
                         else if (j == table.Columns.Count - 1)
                         {
-                            JSONString.Append("\"" + table.Columns[j].ColumnName.ToString() + "\":" + "\"" + table.Rows[i][j].ToString() + "\"");
+                            JSONString.Append(JsonConvert.ToString(table.Columns[j].ColumnName) + ":" + JsonConvert.ToString(table.Rows[i][j].ToString()));
                         }
                     }
                     if (i == table.Rows.Count - 1)

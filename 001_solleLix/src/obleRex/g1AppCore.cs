@@ -795,15 +795,15 @@ namespace obleRex
         /// <summary>
         /// Deletes one character for the keypad. The cursor is first forced to the end, so the else
         /// branch below is reached only if Focus or a platform handler moves the cursor back.
-        /// entry.Text must not be null here, or the Length access throws.
+        /// A null Text counts as empty.
         /// </summary>
         public static void trDelNumberCtrl(Entry entry)
         {
             int cursorPosition = 0;
 
-            entry.CursorPosition = entry.Text.Length;
+            entry.CursorPosition = (entry.Text ?? string.Empty).Length;
             entry.Focus();
-            if (entry.Text.Length > 0 && entry.CursorPosition > 0)
+            if (!string.IsNullOrEmpty(entry.Text) && entry.CursorPosition > 0)
             {
                 if (entry.CursorPosition == entry.Text.Length)
                 {
@@ -928,10 +928,13 @@ namespace obleRex
 
         {
             bool isValid = false;
+            HttpStatusCode statusCode;
 
-            HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync(strUrl);
-            HttpStatusCode statusCode = response.StatusCode;
+            using (HttpClient client = new HttpClient())
+            using (HttpResponseMessage response = await client.GetAsync(strUrl))
+            {
+                statusCode = response.StatusCode;
+            }
             if (statusCode == HttpStatusCode.NotFound)
             {
                 isValid = false;
@@ -1169,8 +1172,7 @@ namespace obleRex
 
         /// <summary>
         /// This follows the same pattern as isMacTypeRecord but reads "themeInfo", and it writes
-        /// the stored value into g1SetupCore.strUDeviceType. A caller that only checks for a theme
-        /// therefore changes the device type used by trCheckDeviceType.
+        /// the stored value into strThemeColor.
         /// </summary>
         public static bool isThemeRecord()
         {
@@ -1185,7 +1187,7 @@ namespace obleRex
                 strOut = strVal.ToString();
                 if (strOut.Length > 0)
                 {
-                    g1SetupCore.strUDeviceType = strOut;
+                    g1AppCore.strThemeColor = strOut;
                     return true;
                 }
                 else

@@ -84,6 +84,7 @@ namespace obleRex
                 }
             }
 
+            g1SqLiteCore.g1SqLite.trSqDbDisconnect(g1ConnType.sqDbh);
             g1ConnType.sqDbh = g1SqLiteCore.g1SqLite.trSqDbConnect(strFile);
 
             strReturn = g1SqLiteCore.g1SqLite.trSqTableFunction(g1ConnType.sqDbh, "check", strTable);
@@ -111,14 +112,14 @@ namespace obleRex
                 {
                     strReturn = g1SqLiteCore.g1SqLite.trSqTableFunction(g1ConnType.sqDbh, "check", strTable);
 
-                    g1SqLiteCore.g1SqLite.trSqDbDisconnect(g1ConnType.sqDbh);
-
                     if (strReturn.StartsWith("Error:"))
                     {
+                        g1SqLiteCore.g1SqLite.trSqDbDisconnect(g1ConnType.sqDbh);
                         return strReturn;
                     }
                     else if (strReturn.Contains("Not Found"))
                     {
+                        g1SqLiteCore.g1SqLite.trSqDbDisconnect(g1ConnType.sqDbh);
                         return "Error: Failed to create " + strOpt + " table!";
                     }
                     else
@@ -269,7 +270,7 @@ namespace obleRex
 
                 if (dtConnType.Rows.Count > 0)
                 {
-                    strCount = dtConnType.Rows[0]["orderCount"].ToString();
+                    strCount = dtConnType.Rows[0]["id"].ToString();
                     if (strCount.Contains("-"))
                     {
                         strCount = strCount.Split('-')[0];
@@ -356,9 +357,7 @@ namespace obleRex
             List<string> lstErr = new List<string>();
             DataRow drConnTypeItem = null;
 
-            trConnTypeRead();
-
-            if (dtConnType.Rows.Count == 1)
+            if (trConnTypeRead().StartsWith("Done:") && dtConnType.Rows.Count == 1)
             {
                 drConnTypeItem = g1ConnType.dtConnType.Rows[0];
                 try

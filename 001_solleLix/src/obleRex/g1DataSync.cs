@@ -78,7 +78,7 @@ namespace obleRex
                     {
                         if (strOpt == "merc")
                         {
-                            vellaNix.strMercId = arr[0];
+                            vellaNix.strCCode = arr[0];
                             vellaNix.strMercId = arr[1];
                             vellaNix.strMercHid = arr[2];
                         }
@@ -107,7 +107,7 @@ namespace obleRex
                     Xamarin.Forms.Application.Current.Properties.Remove("userRecordInfo");
                 }
 
-                strInfo = strCcode + "-;-" + strMId + "-;-" + strMHID + "-;-" + strVerifyPass;
+                strInfo = strCcode + "-;-" + strMId + "-;-" + strMHID + "-;-" + trHashPass(strMId, strVerifyPass);
                 Xamarin.Forms.Application.Current.Properties.Add("userRecordInfo", strInfo);
                 await Xamarin.Forms.Application.Current.SavePropertiesAsync();
 
@@ -137,12 +137,23 @@ namespace obleRex
             return strReturn;
         }
 
+        /// <summary>
+        /// The record keeps only a hash of the verification password, salted with the merchant ID.
+        /// </summary>
+        static string trHashPass(string strMId, string strVerifyPass)
+        {
+            using (System.Security.Cryptography.SHA256 sha = System.Security.Cryptography.SHA256.Create())
+            {
+                return BitConverter.ToString(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(strMId + "-;-" + strVerifyPass))).Replace("-", "").ToLower();
+            }
+        }
+
         public async static Task<string> trUserRecordCompare(string strCcode, string strMId, string strMHID, string strVerifyPass)
         {
             string strInfo = string.Empty;
             string strReturn = string.Empty;
 
-            strInfo = strCcode + "-;-" + strMId + "-;-" + strMHID + "-;-" + strVerifyPass;
+            strInfo = strCcode + "-;-" + strMId + "-;-" + strMHID + "-;-" + trHashPass(strMId, strVerifyPass);
 
             if (Xamarin.Forms.Application.Current.Properties.ContainsKey("userRecordInfo"))
             {
@@ -624,7 +635,7 @@ namespace obleRex
             string strInfo = string.Empty;
             string strReturn = string.Empty;
 
-            strInfo = strDocId + "-;-" + strOldTxnId;
+            strInfo = strDocId + "-;-" + strOldTxnId + "-;-" + strItem;
 
             if (Xamarin.Forms.Application.Current.Properties.ContainsKey("modifyInfo"))
             {

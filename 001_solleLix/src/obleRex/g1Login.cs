@@ -77,6 +77,7 @@ namespace obleRex
                 }
             }
 
+            g1SqLite.trSqDbDisconnect(sqDbh);
             sqDbh = g1SqLite.trSqDbConnect(db);
             string strTableStatus = g1SqLite.trSqTableFunction(sqDbh, "check", tbl);
             g1Util.trDebug("tableFunc: " + strTableStatus);
@@ -97,13 +98,14 @@ namespace obleRex
                 return strTableStatus;
             }
             strTableStatus = g1SqLite.trSqTableFunction(sqDbh, "check", tbl);
-            g1SqLite.trSqDbDisconnect(sqDbh);
             if (strTableStatus.StartsWith("Error:"))
             {
+                g1SqLite.trSqDbDisconnect(sqDbh);
                 return strTableStatus;
             }
             if (strTableStatus.Contains("Not Found"))
             {
+                g1SqLite.trSqDbDisconnect(sqDbh);
                 return "Error: Failed to create " + strOpt + " table!";
             }
 
@@ -212,7 +214,7 @@ namespace obleRex
                 strRv = trLoginReadLastRow(strSqCond);
                 if (dtLogin.Rows.Count > 0)
                 {
-                    strOrderCount = dtLogin.Rows[0]["orderCount"].ToString();
+                    strOrderCount = dtLogin.Rows[0]["id"].ToString();
                     if (strOrderCount.Contains("-"))
                     {
                         strOrderCount = strOrderCount.Split('-')[0];
@@ -263,6 +265,7 @@ namespace obleRex
         public static string trLoginDrop()
         {
             g1SqLiteCore.g1SqLite.trSqTableFunction(sqDbh, "drop", strSqTable);
+            Xamarin.Essentials.SecureStorage.Remove("mPass");
             return trSqTableLoginCreate();
         }
 
@@ -271,7 +274,9 @@ namespace obleRex
             trLoginDrop();
             await Task.Delay(1000);
             drLoginItem["mId"] = strMid;
-            drLoginItem["mPass"] = strPass;
+            // The password is kept in the phone's secure storage, not in the database file.
+            drLoginItem["mPass"] = string.Empty;
+            await Xamarin.Essentials.SecureStorage.SetAsync("mPass", strPass);
             drLoginItem["mhid"] = strMhid;
             return trLoginItemAdd();
         }
@@ -282,8 +287,7 @@ namespace obleRex
             DataRow dr = null;
             try
             {
-                trLoginRead();
-                if (dtLogin.Rows.Count == 1)
+                if (trLoginRead().StartsWith("Done:") && dtLogin.Rows.Count == 1)
                 {
                     dr = dtLogin.Rows[0];
                     try
@@ -296,7 +300,7 @@ namespace obleRex
                     }
                     try
                     {
-                        vellaNix.strMercPass = dr["mPass"].ToString();
+                        vellaNix.strMercPass = Xamarin.Essentials.SecureStorage.GetAsync("mPass").Result;
                     }
                     catch (Exception)
                     {

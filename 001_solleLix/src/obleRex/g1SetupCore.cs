@@ -371,12 +371,12 @@ namespace obleRex
             }
             if (dt.Rows.Count > 0)
             {
-                for (int i = 0; i < dt.Rows.Count; i++)
+                for (int i = 0; i < (strMode == "local" ? dt.Rows.Count : dt.Columns.Count); i++)
                 {
-                    dr = dt.Rows[i];
+                    dr = dt.Rows[strMode == "local" ? i : 0];
                     // The local table stores one setting per row in var/val. The server table
-                    // carries one setting per column, so the name and value are taken from
-                    // different places in each mode.
+                    // carries one setting per column of row 0, so the name and value are taken
+                    // from different places in each mode.
                     if (strMode == "local")
                     {
                         strCol = dr["var"].ToString();
@@ -384,10 +384,6 @@ namespace obleRex
                     }
                     else
                     {
-                        // In server mode the column is picked by the row index, so row i only
-                        // reads column i. With a table of one row only the first column is ever
-                        // applied, and more rows than columns throws IndexOutOfRangeException.
-                        // trDefineSetupInfo walks the columns of row 0 instead.
                         dc = dt.Columns[i];
                         strCol = dc.ToString();
                         strVal = dr[strCol].ToString();
@@ -418,7 +414,7 @@ namespace obleRex
                         else if (strCol == "is" + strPar + "PhotoHeightItem") { strPPhotoHeightItem = strVal; }
                         else if (strCol == "is" + strPar + "ProductAddMode") { strPAddMode = strVal; }
                         else if (strCol == "is" + strPar + "ShowQtyEn") { strPShowQtyEn = strVal; }
-                        else if (strCol == "is" + strPar + "ProductViewGridMain") { dPGISpan = g1Api.trConvertStringToDouble(strVal); }
+                        else if (strCol == "is" + strPar + "ProductViewGridMain") { dPGISpan = g1Api.trConvertStringToDouble(strVal.ToLower().Replace("1x", "")); }
                         else if (strCol == "is" + strPar + "OrderQtyItemMax") { dUOrderQtyItemMax = g1Api.trConvertStringToDouble(strVal); }
                         else if (strCol == "is" + strPar + "MultiUserMode") { strUMultiUserMode = strVal; }
                         else if (strCol == "is" + strPar + "MultiUserHq") { strUMultiUserHq = strVal; }
@@ -437,7 +433,7 @@ namespace obleRex
                         else if (strCol == "is" + strPar + "MainPage") { strUMainPage = strVal; }
                         else if (strCol == "is" + strPar + "MenuAdminCtrlEn") { strUMenuAdminCtrlEn = strVal; }
                         else if (strCol == "is" + strPar + "DraviBexEn") { strUDraviBexEn = strVal; }
-                        else if (strCol == "is" + strPar + "MenuNotification") { strUMenuNotificationEn = strVal; }
+                        else if (strCol == "is" + strPar + "MenuNotificationEn") { strUMenuNotificationEn = strVal; }
                         else if (strCol == "is" + strPar + "TimeoutToMain") { intTimeoutToMain = g1Api.trConvertStringToInteger(strVal); }
                         else if (strCol == "is" + strPar + "BannerHeight") { dBannerHeight = g1Api.trConvertStringToDouble(strVal); }
                         else if (strCol == "is" + strPar + "ProductRemarkEn") { strPRemarkEn = strVal; }
@@ -455,15 +451,11 @@ namespace obleRex
                             if (!string.IsNullOrEmpty(strPayWalletDefault) && strPayWalletDefault.Contains(";"))
                             {
                                 String[] strArr1 = strPayWalletDefault.Split(';');
-                                if (strArr1.Length > 0)
+                                // A value with fewer than four parts sets no wallet.
+                                if (strArr1.Length > 3)
                                 {
                                    
                                     g1AppCore.strScanWalletCode = strArr1[0];
-                                    // Only a semicolon is checked before this, so a value with one
-                                    // semicolon splits into two parts and strArr1[3] throws
-                                    // IndexOutOfRangeException. Nothing in this method catches it,
-                                    // so the exception leaves trDefineSetup and the remaining rows
-                                    // are not applied.
                                     g1AppCore.strScanWalletName = strArr1[1];
                                     // The value is read as code;name;?;key: part 0 is the code,
                                     // part 1 the name and part 3 the key, and part 2 is not read
@@ -479,13 +471,10 @@ namespace obleRex
                             {
                                
                                 String[] strArr1 = strPayWalletQRDefault.Split(';');
-                                if (strArr1.Length > 0)
+                                if (strArr1.Length > 3)
                                 {
                                   
                                     g1AppCore.strQRWalletCode = strArr1[0];
-                                    // The same index rule as the scan wallet default applies:
-                                    // fewer than four parts throws IndexOutOfRangeException, and
-                                    // with no catch here the load stops partway through.
                                     g1AppCore.strQRWalletName = strArr1[1];
                                     g1AppCore.strQRWalletKey = strArr1[3];
                                 }

@@ -56,12 +56,12 @@ namespace obleRex
         public static string strUrlCcPost { get; set; } = string.Empty;
 
         public static string strUrlG1 { get; set; } = "https://www.company-site.example";
+        public static string strCCode { get; set; } = "g0001";
         public static string strUrlBanner = strUrlG1 + "/oneBizSuit/" + strCCode + "/oneStation/banner/";
         public static string strUrlInfo = strUrlG1 + "/oneBizSuit/" + strCCode + "/oneStation/info/";
         public static string strUrlMain = strUrlG1 + "/oneBizSuit/" + strCCode + "/oneStation/main/";
         public static string strUrlService = strUrlG1 + "/oneBizSuit/" + strCCode + "/oneStation/services/index.cgi";
 
-        public static string strCCode { get; set; } = "g0001";
         public static string strMode { get; set; }
         public static string strMethod { get; set; }
         public static string strAction { get; set; }
@@ -410,7 +410,7 @@ namespace obleRex
                 // compatible with ic number from display to ic num only
                 strAgentIc = strAgentIc.Replace("-", "");
                 strAgentIc = strAgentIc.Replace("-", "");
-                strPostList.Add("agentIc:" + strTemp);
+                strPostList.Add("agentIc:" + strAgentIc);
             }
 
             strTemp = strGender;
@@ -888,14 +888,11 @@ namespace obleRex
                 requestStream.Write(req, 0, req.Length);
                 requestStream.Close();
 
-                WebResponse response = request.GetResponse();
-                Stream responseStream = response.GetResponseStream();
-                StreamReader reader = new StreamReader(responseStream);
-                strReturn = reader.ReadToEnd();
-
-                reader.Close();
-                responseStream.Close();
-                response.Close();
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    strReturn = reader.ReadToEnd();
+                }
             }
             catch (Exception)
             {
@@ -969,14 +966,11 @@ namespace obleRex
                 requestStream.Write(req, 0, req.Length);
                 requestStream.Close();
 
-                WebResponse response = request.GetResponse();
-                Stream responseStream = response.GetResponseStream();
-                StreamReader reader = new StreamReader(responseStream);
-                strReturn = reader.ReadToEnd();
-
-                reader.Close();
-                responseStream.Close();
-                response.Close();
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    strReturn = reader.ReadToEnd();
+                }
             }
             catch (Exception)
             {
@@ -1984,7 +1978,7 @@ namespace obleRex
             strOrderId = string.Format("{0:000000}", randomValue);
 
             // add date
-            strOrderId = strHeader + DateTime.Now.ToString("yyyyMMddhhmmss") + strOrderId;
+            strOrderId = strHeader + DateTime.Now.ToString("yyyyMMddHHmmss") + strOrderId;
 
             return strOrderId;
         } // end of trGetOrderId
@@ -2288,7 +2282,7 @@ namespace obleRex
 
         public static DataTable trRemoveNullColValue(DataTable dt)
         {
-            DataTable dtNew = new DataTable();
+            DataTable dtNew = dt;
 
             // The loop walks columns from last to first so RemoveAt does not shift columns that
             // have not been checked yet.
@@ -2313,8 +2307,7 @@ namespace obleRex
                 }
             }
 
-            // When at least one column was removed, this is the same table as dt. When none was
-            // removed, it is a new empty table.
+            // This is the same table as dt, with any all-null columns removed.
             return dtNew;
         } // end of trRemoveNullColValue
 

@@ -95,9 +95,8 @@ namespace solleLix.Droid.Services
 
                 if (File.Exists(filename))
                 {
-                    // OpenWrite writes from offset zero and does not truncate, so a shorter entry
-                    // leaves the end of an older, longer one in the file.
-                    using (var txtfs = File.OpenWrite(filename))
+                    // Create truncates, so the file holds only the new entry.
+                    using (var txtfs = File.Create(filename))
                     {
                         var txtFileContent = g1Util.ASCiiToByteArray(strAll ?? "");
                         txtfs.Write(txtFileContent);
@@ -117,7 +116,7 @@ namespace solleLix.Droid.Services
 
         public void trWriteFile(string strInput)
         {
-            File.WriteAllText(strPath, strInput);
+            File.WriteAllText(Path.Combine(strPath, "s8.txt"), strInput);
         }
 
     }

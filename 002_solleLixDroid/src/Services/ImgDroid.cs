@@ -32,6 +32,7 @@ namespace solleLix.Droid.Services
             {
                 // PNG is lossless; the quality value of 100 has no effect on it.
                 await bitmap.CompressAsync(Bitmap.CompressFormat.Png, 100, stream);
+                bitmap.Recycle();
                 return stream.ToArray();
             }
         }

@@ -179,7 +179,7 @@ namespace solleLix.Droid.Services
                 string filePath = directory.AbsolutePath;
 
 
-                string fileName = "Code" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".jpg";
+                string fileName = "Code" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".png";
                 string fileFullPath = Path.Combine(filePath, fileName);
 
                 File.WriteAllBytes(fileFullPath, imageBytes);
@@ -195,7 +195,7 @@ namespace solleLix.Droid.Services
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return null;
+                return Task.FromResult("Error: " + ex.Message);
             }
         }
 
@@ -353,15 +353,16 @@ namespace solleLix.Droid.Services
 
             Bitmap returnedBitmap = await handler.LoadImageAsync(image, Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity);
 
-            path = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads + Java.IO.File.Separator + "img.png");
+            // Shared through the FileProvider, which covers the app's external files folder.
+            path = new Java.IO.File(Android.App.Application.Context.GetExternalFilesDir(Environment.DirectoryPictures), "img.png");
             using (var os = new System.IO.FileStream(path.AbsolutePath, System.IO.FileMode.Create))
             {
-                returnedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, os);
+                returnedBitmap.Compress(Bitmap.CompressFormat.Png, 100, os);
             }
 
             var intent = new Intent();
             intent.SetAction(Intent.ActionSend);
-            intent.PutExtra(Intent.ExtraStream, Android.Net.Uri.Parse("file://" + path?.ToString()));
+            intent.PutExtra(Intent.ExtraStream, FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".fileprovider", path));
             intent.PutExtra(Intent.ExtraSubject, title);
             intent.PutExtra(Intent.ExtraText, message);
             intent.SetType("image/png");
@@ -389,15 +390,15 @@ namespace solleLix.Droid.Services
 
 
             Bitmap returnedBitmap = await handler.LoadImageAsync(image, Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity);
-            Java.IO.File imagePath = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads + Java.IO.File.Separator + "img.png");
+            Java.IO.File imagePath = new Java.IO.File(Android.App.Application.Context.GetExternalFilesDir(Environment.DirectoryPictures), "img.png");
             using (var os = new System.IO.FileStream(imagePath.AbsolutePath, System.IO.FileMode.Create))
             {
-                returnedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, os);
+                returnedBitmap.Compress(Bitmap.CompressFormat.Png, 100, os);
             }
 
             var intent = new Intent();
             intent.SetAction(Intent.ActionSend);
-            intent.PutExtra(Intent.ExtraStream, Android.Net.Uri.Parse("file://" + imagePath?.ToString()));
+            intent.PutExtra(Intent.ExtraStream, FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".fileprovider", imagePath));
             intent.PutExtra(Intent.ExtraSubject, title);
             intent.PutExtra(Intent.ExtraText, message);
             intent.SetType("image/png");

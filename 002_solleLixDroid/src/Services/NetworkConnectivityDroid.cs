@@ -445,10 +445,10 @@ namespace solleLix.Droid.Services
             wifiManager.Disconnect();
             var successful = wifiManager.EnableNetwork(wifiConfig.NetworkId, true);
 
-            // The result depends only on Reconnect; the result of EnableNetwork is not used.
+            // Both EnableNetwork and Reconnect must succeed.
             var res20 = wifiManager.Reconnect();
 
-            if (res20)
+            if (successful && res20)
                 trRes = "Done: Wifi connecting...\nPlease wait";
             else
                 trRes = "Error: Cannot connect to " + strSSID;
@@ -605,9 +605,9 @@ namespace solleLix.Droid.Services
         {
             WifiManager wifiManager = (WifiManager)Android.App.Application.Context.GetSystemService(Context.WifiService);
 
-            // The SSID comes back with quotes, and when not connected it can be a placeholder
-            // rather than empty.
-            if (wifiManager != null && !string.IsNullOrEmpty(wifiManager.ConnectionInfo.SSID))
+            // The SSID comes back with quotes; when not connected it is a placeholder rather than
+            // empty, and that is no network.
+            if (wifiManager != null && !string.IsNullOrEmpty(wifiManager.ConnectionInfo.SSID) && wifiManager.ConnectionInfo.SSID != "<unknown ssid>")
             {
                 return "Done: " + wifiManager.ConnectionInfo.SSID;
             }
@@ -621,13 +621,13 @@ namespace solleLix.Droid.Services
 
             WifiManager wifiManager = (WifiManager)Android.App.Application.Context.GetSystemService(Context.WifiService);
 
-            // The quotes are removed from the returned name; both the "0x" placeholder and a null
-            // manager give the same error text.
+            // The quotes are removed from the returned name; the "0x" and "<unknown ssid>"
+            // placeholders and a null manager all give the same error text.
             if (wifiManager != null && !string.IsNullOrEmpty(wifiManager.ConnectionInfo.SSID))
             {
                 trRes = wifiManager.ConnectionInfo.SSID;
 
-                if (trRes == "0x")
+                if (trRes == "0x" || trRes == "<unknown ssid>")
                     return "Error:WiFiManager is NULL";
 
                 if (trRes.Contains("\""))

@@ -333,7 +333,7 @@ namespace solleLix.Views
             {
                 if (strOpt == "yes")
                 {
-                    trIdTB.Text = vellaNix.strMercId.Replace("m", "");
+                    trIdTB.Text = vellaNix.strMercId.Substring(vellaNix.strMercId.StartsWith("m") ? 1 : 0);
                     trPassTB.Text = vellaNix.strMercPass;
                     trIdEnCtrl("no");
                     trPassEnCtrl("no");
@@ -934,8 +934,8 @@ namespace solleLix.Views
 
                 await Task.Run(() =>
                 {
-                    // trLoadSetup sets a view property from inside Task.Run.
-                    trLoadSetup();
+                    // trLoadSetup sets a view property, so it goes back to the main thread.
+                    Device.BeginInvokeOnMainThread(trLoadSetup);
                 });
             });
         }

@@ -29,6 +29,7 @@ namespace solleLix.Views
         bool isDismiss = false;
         bool isReloadWeb = false;
         bool isLost = false;
+        int intNavCount = 0;
 
         string strAlertAct = string.Empty;
 
@@ -180,11 +181,12 @@ namespace solleLix.Views
 
                         g1Util.trDebug("url : " + g1SetupCore.strRptUrlMain);
 
-                        trReportWV.Source = trViewLink;
                         trReportWV.Navigated -= trReportWV_Navigated;
                         await Task.Delay(100);
                         trReportWV.Navigated += trReportWV_Navigated;
+                        trReportWV.Source = trViewLink;
 
+                        MessagingCenter.Unsubscribe<object, string>(this, "Base64StringReceived");
                         MessagingCenter.Subscribe<object, string>(this, "Base64StringReceived", (sender, base64String) =>
                         {
                             g1Util.trDebug("base 64 img : " + base64String);
@@ -684,10 +686,12 @@ namespace solleLix.Views
 
             if (intErr == 0)
             {
+                // Only the timer of the latest navigation keeps running.
+                int intNav = ++intNavCount;
                 Device.StartTimer(TimeSpan.FromSeconds(1), () =>
                 {
                     intErr = 0;
-                    if (isDismiss == true)
+                    if (isDismiss == true || intNav != intNavCount)
                     {
                         return false;
                     }

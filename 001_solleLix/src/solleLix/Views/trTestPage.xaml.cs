@@ -25,6 +25,7 @@ namespace solleLix.Views
 
         string strSelIp = string.Empty;
         bool isFirstLoad = true;
+        int intNavCount = 0;
         string strAlertAct = string.Empty;
 
         public trTestPage()
@@ -157,14 +158,14 @@ namespace solleLix.Views
                 {
                     if (g1DataSync.isOnline() == true)
                     {
-                        trReportWV.Source = "192.168.0." + strOpt + "/1station/index.cgi?mId=MERCHANT_ID_PLACEHOLDER&mPass=MERCHANT_PASSWORD_PLACEHOLDER&logoutHide=yes&mobile=yes";
-
                         //unsubscribe event
                         trReportWV.Navigated -= trReportWV_Navigated;
                         await Task.Delay(300);
 
                         //subscribe event
                         trReportWV.Navigated += trReportWV_Navigated;
+
+                        trReportWV.Source = "http://192.168.0." + strOpt + "/1station/index.cgi?mId=MERCHANT_ID_PLACEHOLDER&mPass=MERCHANT_PASSWORD_PLACEHOLDER&logoutHide=yes&mobile=yes";
 
                         trContainerCtrl("ok", "", "");
                     }
@@ -604,13 +605,14 @@ namespace solleLix.Views
 
             if (intErr == 0)
             {
-
+                // Only the timer of the latest navigation keeps running.
+                int intNav = ++intNavCount;
                 Device.StartTimer(TimeSpan.FromSeconds(1), () =>
                 {
                     //init
                     intErr = 0;
 
-                    if (isDismiss == true)
+                    if (isDismiss == true || intNav != intNavCount)
                     {
                         return false; //stop here
                     }
