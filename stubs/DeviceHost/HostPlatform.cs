@@ -105,14 +105,22 @@ namespace DeviceHost
             }
         }
 
+        /// <summary>
+        /// How many of the app's timers are running.
+        /// </summary>
+        public int RunningTimers => intRunningTimers;
+        int intRunningTimers;
+
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
+            Interlocked.Increment(ref intRunningTimers);
             timer = new Timer(_ => BeginInvokeOnMainThread(() =>
             {
                 if (!callback())
                 {
                     timer.Dispose();
+                    Interlocked.Decrement(ref intRunningTimers);
                 }
                 else
                 {

@@ -28,6 +28,7 @@ namespace solleLix.Tests
             vellaNix.strRemark = string.Empty;
             Assert.Equal("act:mercReqResetPass|method:|cCode:g0001|mId:m100121|mPass:246810|mHid:abc", vellaNix.trPreparePostData());
 
+            Assert.Equal("https://www.company-site.example/oneBizSuit/g0001/oneStation/banner/", vellaNix.strUrlBanner);
             vellaNix.strAgentIc = "900101-14-5555";
             Assert.EndsWith("|agentIc:900101145555", vellaNix.trPreparePostData());
             vellaNix.strAgentIc = string.Empty;
@@ -149,6 +150,8 @@ namespace solleLix.Tests
             Assert.Equal("1", g1Login.trLoginReadLastRowCount(""));
             Assert.Equal("Done:Valid login info!", g1Login.trGetLoginInfo());
             Assert.Equal("246810", vellaNix.strMercPass);
+            g1Login.trGetLoginInfo();
+            Assert.Single(Directory.GetFiles("/proc/self/fd"), strFd => new FileInfo(strFd).LinkTarget == g1Login.strSqFile);
 
             Assert.Equal("OK: User record updated!", g1DataSync.trUserRecordUpdate("g0001", "m100121", "abc", "246810").Result);
             Assert.DoesNotContain("246810", Xamarin.Forms.Application.Current.Properties["userRecordInfo"].ToString());
@@ -170,6 +173,7 @@ namespace solleLix.Tests
             dt.Rows.Add("He said \"hi\" \\o/");
             Assert.Equal("He said \"hi\" \\o/", (string)JObject.Parse(g1Api.trConvertDTToJsonString(dt))["say"]);
             Assert.Same(dt, vellaNix.trRemoveNullColValue(dt));
+            g1AppCore.trDelNumberCtrl(new Xamarin.Forms.Entry());
 
             Assert.Equal("2024-06-10", g1Api.trGetNewDate("2024-05-10", "month", "1"));
             Assert.StartsWith("Error:", g1Api.trGetNewDate("2024-05-10", "month", "one"));

@@ -16,6 +16,8 @@ namespace solleLix.Tests
             Assert.Contains("trIpLB: label \"192.168.0.73\"", phone.Run("show"));
             phone.Run("tap trReloadIV");
             Harness.WaitForLog(phone, "alert('Hello from C#!');");
+            System.Threading.Thread.Sleep(3000);
+            Assert.Equal(1, phone.Platform.RunningTimers);
 
             phone.Run("tap trLogoutIV");
             Harness.WaitFor(phone, "alert \"Logout\"");
