@@ -63,8 +63,8 @@ namespace solleLix.Droid.Services
         public void trRemoveDir(string strPath)
         {
             // Deletes only the subfolders and all their contents; files at the top level stay.
-            DirectoryInfo downloadesDIr = new DirectoryInfo(strPath);
-            foreach (DirectoryInfo subDir in downloadesDIr.GetDirectories())
+            DirectoryInfo parentDir = new DirectoryInfo(strPath);
+            foreach (DirectoryInfo subDir in parentDir.GetDirectories())
             {
                 subDir.Delete(true);
             }

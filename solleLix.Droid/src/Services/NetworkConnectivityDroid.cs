@@ -192,7 +192,7 @@ namespace solleLix.Droid.Services
         /// Returns a level from 0 to 4, or 2022 as a marker when the manager or connection info is
         /// missing.
         /// </summary>
-        public int trGetWifiStrenghtCtrl()
+        public int trGetWifiStrengthCtrl()
         {
             // Initialize
             Android.Content.Context context = Android.App.Application.Context;
@@ -315,7 +315,7 @@ namespace solleLix.Droid.Services
         public string trConnectWifiCtrl(string strSSID, string strPass, string strCap)
         {
             string trRes = string.Empty;
-            int forgot;
+            int found;
 
             try
             {
@@ -383,11 +383,11 @@ namespace solleLix.Droid.Services
                 var network = wifiMgr.ConfiguredNetworks.FirstOrDefault(n => n.Ssid == formattedSsid);
 
                 if (network == null)
-                    forgot = 0;
+                    found = 0;
                 else
-                    forgot = 1;
+                    found = 1;
 
-                if (forgot > 0)
+                if (found > 0)
                 {
                     // Dropping the current link first lets EnableNetwork with disableOthers switch
                     // over to the chosen network.
@@ -446,9 +446,9 @@ namespace solleLix.Droid.Services
             var successful = wifiManager.EnableNetwork(wifiConfig.NetworkId, true);
 
             // Both EnableNetwork and Reconnect must succeed.
-            var res20 = wifiManager.Reconnect();
+            var reconnected = wifiManager.Reconnect();
 
-            if (successful && res20)
+            if (successful && reconnected)
                 trRes = "Done: Wifi connecting...\nPlease wait";
             else
                 trRes = "Error: Cannot connect to " + strSSID;
@@ -482,12 +482,12 @@ namespace solleLix.Droid.Services
 
             // Each matching saved entry is enabled in turn, so with duplicates the last one ends
             // up enabled.
-            foreach (var iii in list)
+            foreach (var wifiItem in list)
             {
-                if (iii.Ssid.Equals("\"" + SSID + "\""))
+                if (wifiItem.Ssid.Equals("\"" + SSID + "\""))
                 {
                     wifiManager.Disconnect();
-                    wifiManager.EnableNetwork(iii.NetworkId, true);
+                    wifiManager.EnableNetwork(wifiItem.NetworkId, true);
                     wifiManager.Reconnect();
 
                     trRes = "Done: Wifi connecting...\nPlease wait";
@@ -552,12 +552,12 @@ namespace solleLix.Droid.Services
 
             var list = wifiManager.ConfiguredNetworks;
 
-            foreach (var iii in list)
+            foreach (var wifiItem in list)
             {
-                if (iii.Ssid.Equals("\"" + SSID + "\""))
+                if (wifiItem.Ssid.Equals("\"" + SSID + "\""))
                 {
                     wifiManager.Disconnect();
-                    wifiManager.EnableNetwork(iii.NetworkId, true);
+                    wifiManager.EnableNetwork(wifiItem.NetworkId, true);
                     wifiManager.Reconnect();
                     // Stops at the first match, unlike tConnectToSSID.
                     return 1;

@@ -1282,7 +1282,7 @@ namespace obleRex
         /// Like trMacTypeRecordRemove, this changes only the in-memory properties and does not save
         /// them.
         /// </summary>
-        public static string trThemeecordRemove()
+        public static string trThemeRecordRemove()
         {
             string strOut = string.Empty;
             string strResponse = string.Empty;

@@ -16,7 +16,7 @@ namespace solleLix.Services
         bool IsNetworkAvailable();
         bool isWifiOpen();
         void trWifiCtrl(string strOpt);
-        int trGetWifiStrenghtCtrl();
+        int trGetWifiStrengthCtrl();
         ArrayList trGetWifiListCtrl();
         void trForgetWifiCtrl(string strSsid);
         void trForgetAllWifiCtrl();

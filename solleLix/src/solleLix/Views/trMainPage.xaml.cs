@@ -118,7 +118,7 @@ namespace solleLix.Views
             trLoadingViCtrl("no");
             trContainerViCtrl("no");
             trNotificationViCtrl("no");
-            trRepotViCtrl("yes");
+            trReportViCtrl("yes");
             trErrViCtrl("no");
             trAlertViCtrl("no");
             trAlertGridViCtrl("no");
@@ -266,7 +266,7 @@ namespace solleLix.Views
             trHeaderCtrl(strOpt);
         }
 
-        private void trRepotViCtrl(string strOpt)
+        private void trReportViCtrl(string strOpt)
         {
             Device.BeginInvokeOnMainThread(() =>
             {
@@ -357,7 +357,7 @@ namespace solleLix.Views
                     Grid.SetRowSpan(trReportWV, 1);
 
                     trErrViCtrl("no");
-                    trRepotViCtrl("yes");
+                    trReportViCtrl("yes");
 
                     trContainerG.Children.Add(trReportWV);
                 }
@@ -386,7 +386,7 @@ namespace solleLix.Views
                 Grid.SetRow(trErrSL, 0);
                 Grid.SetRowSpan(trErrSL, 1);
 
-                trRepotViCtrl("no");
+                trReportViCtrl("no");
                 trErrViCtrl("yes");
 
                 trContainerG.Children.Add(trErrSL);
@@ -617,7 +617,7 @@ namespace solleLix.Views
             {
                 g1DataSync.trUserRecordRemove();
 
-                g1AppCore.trThemeecordRemove();
+                g1AppCore.trThemeRecordRemove();
 
                 g1AppCore.trMacTypeRecordRemove();
 

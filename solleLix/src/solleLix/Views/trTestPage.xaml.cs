@@ -109,7 +109,7 @@ namespace solleLix.Views
 
             trNotificationViCtrl("no");
 
-            trRepotViCtrl("yes");
+            trReportViCtrl("yes");
 
             trErrViCtrl("no");
 
@@ -223,7 +223,7 @@ namespace solleLix.Views
             }
         }
 
-        void trRepotViCtrl(string strOpt)
+        void trReportViCtrl(string strOpt)
         {
             Device.BeginInvokeOnMainThread(() =>
             {
@@ -317,7 +317,7 @@ namespace solleLix.Views
                     Grid.SetRowSpan(trReportWV, 1);
 
                     trErrViCtrl("no");
-                    trRepotViCtrl("yes");
+                    trReportViCtrl("yes");
 
                     trContainerG.Children.Add(trReportWV);
                 }
@@ -349,7 +349,7 @@ namespace solleLix.Views
                 Grid.SetRow(trErrSL, 0);
                 Grid.SetRowSpan(trErrSL, 1);
 
-                trRepotViCtrl("no");
+                trReportViCtrl("no");
                 trErrViCtrl("yes");
 
                 trContainerG.Children.Add(trErrSL);
@@ -525,7 +525,7 @@ namespace solleLix.Views
                 //clean user
                 g1DataSync.trUserRecordRemove();
 
-                g1AppCore.trThemeecordRemove();
+                g1AppCore.trThemeRecordRemove();
                 g1AppCore.trMacTypeRecordRemove();
 
                 //session
