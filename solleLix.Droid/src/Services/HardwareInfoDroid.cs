@@ -23,10 +23,8 @@ namespace solleLix.Droid.Services
             {
                 // Settings.Secure.AndroidId can differ between apps and signing keys on newer
                 // Android, and is reset by a factory reset.
-                string android_id = global::Android.Provider.Settings.Secure.GetString(
+                return global::Android.Provider.Settings.Secure.GetString(
                   global::Android.App.Application.Context.ContentResolver, global::Android.Provider.Settings.Secure.AndroidId);
-
-                return android_id;
             }
             catch (Exception e)
             {

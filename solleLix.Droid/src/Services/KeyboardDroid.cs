@@ -25,8 +25,8 @@ namespace solleLix.Droid.Services
             if (view != null) 
             {
                 var imm = (InputMethodManager)Platform.CurrentActivity.GetSystemService(Context.InputMethodService);
-                // A flags value of 0 hides the keyboard however it was opened.
-                imm?.HideSoftInputFromWindow(view.WindowToken, 0);
+                // No flags: the keyboard is hidden however it was opened.
+                imm?.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
             }
         }
     }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Graphics;
+using Android.Net.Wifi;
 using Android.Widget;
 using AndroidX.Core.Content;
 using solleLix.Services;
@@ -24,12 +25,12 @@ namespace solleLix.Droid.Services
     {
         public override void OnReceive(Context context, Android.Content.Intent intent)
         {
-            if (intent.Action == "android.net.wifi.WIFI_STATE_CHANGED")
+            if (intent.Action == WifiManager.WifiStateChangedAction)
             {
-                int state = intent.GetIntExtra("wifi_state", -1);
+                int state = intent.GetIntExtra(WifiManager.ExtraWifiState, -1);
                 switch (state)
                 {
-                    case 3: // WIFI_STATE_ENABLED
+                    case (int)Android.Net.WifiState.Enabled:
                         Toast.MakeText(context, "Wi-Fi has been enabled", ToastLength.Short).Show();
                         break;
                 }
@@ -184,7 +185,7 @@ namespace solleLix.Droid.Services
 
                 File.WriteAllBytes(fileFullPath, imageBytes);
 
-                Intent mediaScanIntent = new Intent("android.intent.action.MEDIA_SCANNER_SCAN_FILE");
+                Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile);
                 mediaScanIntent.SetData(Uri.FromFile(new Java.IO.File(fileFullPath)));
                 Android.App.Application.Context.SendBroadcast(mediaScanIntent);
 
@@ -429,7 +430,7 @@ namespace solleLix.Droid.Services
     {
         public void trClearCookies()
         {
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
             {
                 Android.Webkit.CookieManager.Instance.RemoveAllCookies(null);
             }

@@ -119,7 +119,7 @@ namespace solleLix.Droid.Services
             {
                 // From SDK 29, SetWifiEnabled has no effect for normal apps, so a root shell is
                 // used there.
-                if ((int)Android.OS.Build.VERSION.SdkInt > 28)
+                if (Android.OS.Build.VERSION.SdkInt > BuildVersionCodes.P)
                 {
                     await RunCommand(true);
                 }
@@ -130,7 +130,7 @@ namespace solleLix.Droid.Services
             }
             else
             {
-                if ((int)Android.OS.Build.VERSION.SdkInt > 28)
+                if (Android.OS.Build.VERSION.SdkInt > BuildVersionCodes.P)
                 {
                     await RunCommand(false);
                 }
