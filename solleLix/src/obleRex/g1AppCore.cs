@@ -1316,7 +1316,7 @@ namespace obleRex
     }
 
 
-public enum strImgStatus
+    public enum strImgStatus
     {
         Ok,
         Err,

@@ -21,7 +21,7 @@ namespace obleRex
         public static string strInput { get; set; }
         public static string strReturn { get; set; }
 
-        public static char [] sep = new char [] { (char)10 };
+        public static char [] sep = new char [] { '\n' };
         public static string strJsonCond = "\"format\":\"json\"";
 
         public static List<string> strListData { get; set; }

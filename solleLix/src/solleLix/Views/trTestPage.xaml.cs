@@ -130,7 +130,7 @@ namespace solleLix.Views
                 trNotificationViCtrl("no");
             }
 
-            trAlertF.WidthRequest = (double)g1SetupCore.intMsgAlertWidth;
+            trAlertF.WidthRequest = g1SetupCore.intMsgAlertWidth;
         }
 
         void trLoadRpt(string strOpt)

@@ -41,9 +41,9 @@ namespace solleLix.Views
                 // Fewer than three '&'-separated parts throws IndexOutOfRangeException on the
                 // indexing below.
                 f = strInput.Split('&');
-                strMid = f[0].ToString();
-                strQR = f[1].ToString();
-                strDateTime = f[2].ToString();
+                strMid = f[0];
+                strQR = f[1];
+                strDateTime = f[2];
 
                 // Replace removes the prefix wherever it appears, not only at the start of the
                 // value.
@@ -57,13 +57,13 @@ namespace solleLix.Views
 
                 // The factory runs only when the stream is read, so the QR service is resolved
                 // lazily, at 500 by 500.
-                imgSource = (ImageSource)ImageSource.FromStream(() => DependencyService.Get<IQrService>().trConvertImageStream(strQR, 500, 500));
+                imgSource = ImageSource.FromStream(() => DependencyService.Get<IQrService>().trConvertImageStream(strQR, 500, 500));
                 byte[] imgByteArray = g1Api.trConvertImgSourceToBytes(imgSource);
 
                 // The watermark is applied to the bytes of the plain QR image, with the merchant
                 // ID and date stamped as text.
                 byte[] watermarkedImageBytes = g1Api.trConvertImgSourceToBytes(
-                 (ImageSource)ImageSource.FromStream(() => DependencyService.Get<IQrService>().trAddWatermark
+                 ImageSource.FromStream(() => DependencyService.Get<IQrService>().trAddWatermark
                  (imgByteArray, "G1 Marketing Sdn. Bhd.", strMid, "Powered by MinoLia PLT", strDateTime)));
 
                 // Only a non-null result replaces the image; otherwise the previous image stays.
