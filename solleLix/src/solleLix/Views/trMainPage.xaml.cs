@@ -44,9 +44,9 @@ namespace solleLix.Views
 
             NavigationPage.SetHasNavigationBar(this, false);
 
-            var trReloadTap = new TapGestureRecognizer();
-            trReloadTap.Tapped += trHomeCtrl_Tapped;
-            trHomeIV.GestureRecognizers.Add(trReloadTap);
+            var trHomeTap = new TapGestureRecognizer();
+            trHomeTap.Tapped += trHomeCtrl_Tapped;
+            trHomeIV.GestureRecognizers.Add(trHomeTap);
 
             var trNotificationTap = new TapGestureRecognizer();
             trNotificationTap.Tapped += trNotificationCtrl_Tapped;
@@ -871,9 +871,9 @@ namespace solleLix.Views
                                 g1Util.trDebug("return share : " + result);
                                 return;
                             }
-                            catch (Exception result)
+                            catch (Exception ex)
                             {
-                                trAMsgCtrl("nok", "err", "Error", "Cannot screenshot\n" + result.Message, "", 0);
+                                trAMsgCtrl("nok", "err", "Error", "Cannot screenshot\n" + ex.Message, "", 0);
                             }
                         }
                     }
@@ -935,9 +935,9 @@ namespace solleLix.Views
             {
                 strArray = strInput.Split('&');
 
-                strMid = strArray[0].ToString();
-                strQR = strArray[1].ToString();
-                strDateTime = strArray[2].ToString();
+                strMid = strArray[0];
+                strQR = strArray[1];
+                strDateTime = strArray[2];
 
                 strMid = strMid.Replace("mId=", "");
                 strQR = strQR.Replace("qr=", "");
